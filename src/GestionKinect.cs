@@ -62,9 +62,9 @@ namespace Freemote_with_KINECT
             // On active le flux audio, on active le moteur de reconnaissance vocale
             RecognizerInfo ri = GetKinectRecognizer();
 
-            // Audio runs only if a French Kinect recognizer is installed. Otherwise AudioInfo
-            // holds the "no speech recognised" resource.
-            if (null != ri)
+            // Audio runs only if a sensor is connected and a French Kinect recognizer is installed.
+            // Otherwise AudioInfo holds the "no speech recognised" resource.
+            if (null != ri && Sensor != null)
             {
                 SpeechEngine = new SpeechRecognitionEngine(ri.Id);
                 // The grammar resource string is converted to ASCII bytes, so non-ASCII characters
