@@ -89,7 +89,7 @@ namespace Freemote_with_KINECT
         //Vrai si le capteur est connecté
         public bool CurrentSensorConnected()
         {
-            if (Sensor.Status != KinectStatus.Connected)
+            if (Sensor == null || Sensor.Status != KinectStatus.Connected)
                 return false;
             else
                 return true;

@@ -223,13 +223,13 @@ namespace Freemote_with_KINECT
                     return 1;
             }
 
-            if ((Math.Abs(dataReturn[0]) < seuil) && (dataReturn[0] < 0.04)) // pour aller a gauche
+            if ((Math.Abs(dataReturn[0]) < seuil) && (dataReturn[0] < 0.04)) // pour aller a droite
             {
-                // This alternative leftward test does not require correlation. It accepts the move
-                // if the slope is below 0.04 and every sample's Y stays within 0.05 of the
-                // intercept B.
-                if (((joint[index].Position.X - joint[newIndex].Position.X) < -vitesse) && CorrelationSuivantAxe(joint, dataReturn[1], 0.05))
-                    return -1;
+                // This alternative test (rightward here, leftward below) does not require
+                // correlation, which is near zero for a flat path. It accepts the move if the
+                // slope is below 0.04 and every sample's Y stays within 0.05 of the intercept B.
+                if (((joint[index].Position.X - joint[newIndex].Position.X) > vitesse) && CorrelationSuivantAxe(joint, dataReturn[1], 0.05))
+                    return 1;
             }
 
 

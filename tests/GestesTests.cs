@@ -42,6 +42,22 @@ namespace Freemote_with_KINECT.Tests
         }
 
         [Fact]
+        public void BalayageMainGaucheVersLaDroiteEnvoieChainePrecedente()
+        {
+            using FreeboxTest freebox = new FreeboxTest("1234");
+            MyWebRequest.psw = "1234";
+            GestureRecognize gestes = new GestureRecognize();
+            // Un balayage a plat : la corrélation X/Y est nulle
+            for (int i = 0; i < 15; i++)
+                gestes.SaveJointsSkeleton(Squelette((JointType.HandLeft, -0.3f + 0.05f * i, -0.1f, 2f), (JointType.HandRight, 0.3f, -0.1f, 2f)));
+
+            Thread.Sleep(900);
+
+            Assert.Equal("Gauche", gestes.CreaEvent());
+            Assert.Equal("/pub/remote_control?code=1234&key=prgm_dec", freebox.Suivante());
+        }
+
+        [Fact]
         public void RegressionDonnePenteOrdonneeEtCorrelation()
         {
             GestureRecognize gestes = new GestureRecognize();

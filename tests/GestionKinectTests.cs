@@ -30,6 +30,7 @@ namespace Freemote_with_KINECT.Tests
             gestionKinect.ConnectSensor();
 
             Assert.Null(gestionKinect.Sensor);
+            Assert.False(gestionKinect.CurrentSensorConnected());
             Assert.Equal("Aucune parole reconnue", gestionKinect.AudioInfo);
         }
 
