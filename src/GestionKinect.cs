@@ -106,7 +106,11 @@ namespace Freemote_with_KINECT
             }
 
             if (SpeechEngine != null)
+            {
                 SpeechEngine.RecognizeAsyncStop();
+                SpeechEngine.Dispose();
+                SpeechEngine = null;
+            }
         }
 
         // Fonction appelé a chaque fois que la kinect envoie de nouvelles informations de squelettes

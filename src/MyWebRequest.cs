@@ -32,12 +32,12 @@ namespace Freemote_with_KINECT
             // Get the response.
             try
             {
-                WebResponse response = request.GetResponse();
+                using WebResponse response = request.GetResponse();
                 // Status keeps the status text of the last request that succeeded. A failed
                 // request leaves it unchanged.
                 Status = ((HttpWebResponse)response).StatusDescription;
                 dataStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(dataStream);
+                using StreamReader reader = new StreamReader(dataStream);
                 string responseFromServer= reader.ReadToEnd();
                 
                 reader.Close();

@@ -65,7 +65,7 @@ namespace Microsoft.Speech.Recognition
         public RecognitionResult Result { get; set; }
     }
 
-    public class SpeechRecognitionEngine
+    public class SpeechRecognitionEngine : IDisposable
     {
         private readonly List<Grammar> grammars = new List<Grammar>();
         private readonly ManualResetEvent stopped = new ManualResetEvent(false);
@@ -99,6 +99,8 @@ namespace Microsoft.Speech.Recognition
         }
 
         public void RecognizeAsyncStop() { stopped.Set(); }
+
+        public void Dispose() { stopped.Dispose(); }
 
         private void Listen()
         {
