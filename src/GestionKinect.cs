@@ -21,14 +21,14 @@ namespace Freemote_with_KINECT
         public void ConnectSensor()
         {
             // The first sensor reporting Connected is used. The loop stops as soon as it is found.
-            bool ClassAlreadyFound = false;
+            bool SensorAlreadyFound = false;
             var Iterator = KinectSensor.KinectSensors.GetEnumerator();
-            while (ClassAlreadyFound == false && Iterator.MoveNext())
+            while (SensorAlreadyFound == false && Iterator.MoveNext())
             {
                 if (Iterator.Current.Status == KinectStatus.Connected)
                 {
                     Sensor = Iterator.Current;
-                    ClassAlreadyFound = true;
+                    SensorAlreadyFound = true;
                 }
             }
           

@@ -345,10 +345,10 @@ namespace Freemote_with_KINECT
                 // Each two-point fit gives the slope of shoulder→elbow. The upper arms must both
                 // be within |slope| < 0.3 of horizontal. Index 0 is passed so the wraparound
                 // visits slot 1 via 0 − 1 + 2.
-                double[] dataRBrasDroite = DetectLinePlanP(jointBrasGauche, 0);
-                double[] dataRBrasGauche = DetectLinePlanP(jointBrasDroite, 0);
-                rTest = dataRBrasGauche[0];
-                if ((AngleDroiteBrasMainCoude > 0.75 && AngleDroiteBrasMainCoude < 1.25) && (AngleGaucheBrasMainCoude < 1.25 && AngleGaucheBrasMainCoude > 0.75) && Math.Abs(dataRBrasGauche[0]) < 0.3 && Math.Abs(dataRBrasDroite[0]) < 0.3)
+                double[] dataRBrasGauche = DetectLinePlanP(jointBrasGauche, 0);
+                double[] dataRBrasDroite = DetectLinePlanP(jointBrasDroite, 0);
+                rTest = dataRBrasDroite[0];
+                if ((AngleDroiteBrasMainCoude > 0.75 && AngleDroiteBrasMainCoude < 1.25) && (AngleGaucheBrasMainCoude < 1.25 && AngleGaucheBrasMainCoude > 0.75) && Math.Abs(dataRBrasDroite[0]) < 0.3 && Math.Abs(dataRBrasGauche[0]) < 0.3)
                     return 1; //la croix bras est formé
             }
             return 0;
@@ -357,26 +357,26 @@ namespace Freemote_with_KINECT
         // Detection des 2 bras parrallele
         public int DetectBrasHorizontal()
         {
-            Joint[] jointBrasBrasBrasHand = new Joint[6];
-            jointBrasBrasBrasHand[0] = jointMainDroite[indexJointsSave];
-            jointBrasBrasBrasHand[1] = jointCoudeDroite[indexJointsSave];
-            jointBrasBrasBrasHand[2] = jointEpauleDroite[indexJointsSave];
-            jointBrasBrasBrasHand[3] = jointEpauleGauche[indexJointsSave];
-            jointBrasBrasBrasHand[4] = jointCoudeGauche[indexJointsSave];
-            jointBrasBrasBrasHand[5] = jointMainGauche[indexJointsSave];
+            Joint[] jointDeuxBras = new Joint[6];
+            jointDeuxBras[0] = jointMainDroite[indexJointsSave];
+            jointDeuxBras[1] = jointCoudeDroite[indexJointsSave];
+            jointDeuxBras[2] = jointEpauleDroite[indexJointsSave];
+            jointDeuxBras[3] = jointEpauleGauche[indexJointsSave];
+            jointDeuxBras[4] = jointCoudeGauche[indexJointsSave];
+            jointDeuxBras[5] = jointMainGauche[indexJointsSave];
 
             double distance = 0;
             // This is the summed segment length along the chain hand-shoulder-shoulder-hand, the
             // arm span in the X/Y plane.
-            for (ushort i = 1; i < jointBrasBrasBrasHand.GetLength(0); i++)
+            for (ushort i = 1; i < jointDeuxBras.GetLength(0); i++)
             {
-                distance = distance + CalculDistance(jointBrasBrasBrasHand[i - 1], jointBrasBrasBrasHand[i]); // On calcule la distance de cette figure (entre les 2 mains)
+                distance = distance + CalculDistance(jointDeuxBras[i - 1], jointDeuxBras[i]); // On calcule la distance de cette figure (entre les 2 mains)
             }
             // The six joints are treated as a path, with index 5 (left hand) as newest and index 0
             // (right hand) as oldest. The displacement threshold is 80% of the path length. The
             // test passes when the outstretched arms form a near-horizontal, well-correlated line
             // whose hands are at least that far apart in X.
-            return DetectHorizontalLine(jointBrasBrasBrasHand, 5, 0.3, 0.85, distance * 0.8); // On vérife si le "joint de cette figure" se deplace
+            return DetectHorizontalLine(jointDeuxBras, 5, 0.3, 0.85, distance * 0.8); // On vérife si le "joint de cette figure" se deplace
         }
 
         // Fonction detectant qu'un joint ne bouge pas
