@@ -205,8 +205,7 @@ namespace Freemote_with_KINECT
         // Fonction de detection d'un mouvement gauche droite
         public int DetectHorizontalLine(Joint[] joint, ushort index, double seuil, double correlation, double vitesse)
         {
-            double[] dataReturn = new double[3];
-            dataReturn = DetectLinePlanP(joint, index); // On recupere l'angle et la correlation entre les différentes articulations
+            double[] dataReturn = DetectLinePlanP(joint, index); // On recupere l'angle et la correlation entre les différentes articulations
             int newIndex;
             // (index + 1) is the oldest sample in the ring. The displacement newest − oldest
             // covers the whole buffer. For a 15-slot ring this spans 14 frame intervals.
@@ -250,8 +249,7 @@ namespace Freemote_with_KINECT
         //Fonction de detection d'un mouveent haut bas
         public int DetectVerticalLine(Joint[] joint, ushort index, double seuil, double correlation, double vitesse)
         {
-            double[] dataReturn = new double[3];
-            dataReturn = DetectLinePlanP(joint, index);// On recupere l'angle et la correlation entre les différentes articulations
+            double[] dataReturn = DetectLinePlanP(joint, index);// On recupere l'angle et la correlation entre les différentes articulations
             int newIndex;
             newIndex = (index + 1) % joint.GetLength(0);
             if (newIndex < 0)
@@ -279,8 +277,7 @@ namespace Freemote_with_KINECT
         //Fonction de detection d'un mouvemetn perpendiculaire a la kinect
         public int DetectProfondeurLine(Joint[] joint, ushort index, double seuil, double correlation, double vitesse)
         {
-            double[] dataReturn = new double[3];
-            dataReturn = DetectLinePlanO(joint, index); // On recupere l'angle et la correlation entre les différentes articulations
+            double[] dataReturn = DetectLinePlanO(joint, index); // On recupere l'angle et la correlation entre les différentes articulations
             int newIndex;
             newIndex = (index + 1) % joint.GetLength(0);
             if (newIndex < 0)
@@ -319,20 +316,12 @@ namespace Freemote_with_KINECT
         {
             Joint[] jointBrasDroite = new Joint[2];
             Joint[] jointBrasGauche = new Joint[2];
-            Joint[] jointBrasMainCoudeDroite = new Joint[2];
-            Joint[] jointBrasMainCoudeGauche = new Joint[2];
 
             jointBrasDroite[0] = jointEpauleDroite[indexJointsSave];
             jointBrasDroite[1] = jointCoudeDroite[indexJointsSave];
 
             jointBrasGauche[0] = jointEpauleGauche[indexJointsSave];
             jointBrasGauche[1] = jointCoudeGauche[indexJointsSave];
-
-            jointBrasMainCoudeDroite[0] = jointMainDroite[indexJointsSave];
-            jointBrasMainCoudeDroite[1] = jointCoudeDroite[indexJointsSave];
-
-            jointBrasMainCoudeGauche[0] = jointMainGauche[indexJointsSave];
-            jointBrasMainCoudeGauche[1] = jointCoudeGauche[indexJointsSave];
 
             // Each elbow must be lower than its hand. For each arm the ratio is sqrt(|elbow-hand|²
             // + |elbow-shoulder|²) / |hand-shoulder|. By Pythagoras this ratio equals 1 when the
